@@ -20,7 +20,6 @@ public static class Program
 	public static void Run(string script)
 	{
 		var lines = script.Split('\n').Select(l => l.Trim()).Where(l => l != "" && !l.StartsWith("#")).ToList();
-		Engine.Reset();
 		if (lines.Count > 0 && lines[0].StartsWith("seed "))
 		{
 			UnityEngine.Random.InitState(int.Parse(lines[0].Substring(5)));
@@ -29,8 +28,7 @@ public static class Program
 		var commands = lines.Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries))
 			.Select(w => (time: float.Parse(w[0], CultureInfo.InvariantCulture), name: w[1], args: w.Skip(2).ToArray()))
 			.OrderBy(c => c.time).ToList();
-		Scenes.Register();
-		Engine.LoadScene(0);
+		Begin();
 		int next = 0;
 		while (!Engine.quit && next < commands.Count)
 		{
@@ -38,6 +36,14 @@ public static class Program
 				if (!Command(commands[next].name, commands[next].args)) return;
 			Engine.Frame();
 		}
+	}
+
+	/// <summary>A new run on scene Title, with the saved data that the working directory holds.</summary>
+	public static void Begin()
+	{
+		Engine.Reset();
+		Scenes.Register();
+		Engine.LoadScene(0);
 	}
 
 	static bool Command(string name, string[] args)

@@ -66,8 +66,15 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public float speed = 1;
+		string state;
 
-		public void Play(string stateName) => Engine.Print($"animation: {name} {stateName}");
+		/// <summary>Playing the state that is already playing goes on with it.</summary>
+		public void Play(string stateName)
+		{
+			if (stateName == state) return;
+			state = stateName;
+			Engine.Print($"animation: {name} {stateName}");
+		}
 		public void StopPlayback() { }
 	}
 

@@ -34,6 +34,7 @@ namespace UnityEngine
 
 		static T Clone<T>(T original, Vector3? position, Quaternion? rotation, Transform parent) where T : Object
 		{
+			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			var source = original as GameObject ?? (original as Component)?.gameObject;
 			var map = new Dictionary<Object, Object>();
 			var copy = CopyHierarchy(source, map);

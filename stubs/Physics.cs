@@ -12,6 +12,9 @@ namespace UnityEngine
 		public float angularVelocity;
 		public float gravityScale = 1;
 		public bool isKinematic;
+		/// <summary>How fast the body's velocity dies away, per second.</summary>
+		public float drag;
+		public PhysicsMaterial2D sharedMaterial;
 
 		public Vector2 position
 		{
@@ -21,6 +24,12 @@ namespace UnityEngine
 
 		/// <summary>A force on a body of mass 1, over this physics step.</summary>
 		public void AddForce(Vector2 force) => velocity += force * Time.deltaTime;
+	}
+
+	public class PhysicsMaterial2D
+	{
+		/// <summary>0 stops the body at a surface, 1 sends it back at full speed.</summary>
+		public float bounciness;
 	}
 
 	public class Collider2D : Component
@@ -96,7 +105,7 @@ namespace UnityEngine
 			var dt = Time.deltaTime;
 			foreach (var rb in Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList())
 			{
-				if (!rb.isKinematic) rb.velocity += gravity * rb.gravityScale * dt;
+				if (!rb.isKinematic) rb.velocity = (rb.velocity + gravity * rb.gravityScale * dt) / (1 + rb.drag * dt);
 				rb.position += rb.velocity * dt;
 				if (rb.angularVelocity != 0) rb.transform.Rotate(Vector3.forward, rb.angularVelocity * dt);
 			}
@@ -142,13 +151,13 @@ namespace UnityEngine
 			foreach (var m in messages) m();
 		}
 
-		/// <summary>Moves the body out of the solid and takes away its velocity into it.</summary>
+		/// <summary>Moves the body out of the solid and takes away its velocity into it, or turns it back by its bounciness.</summary>
 		static void PushOut(Rigidbody2D body, Vector2 push)
 		{
 			body.position += push;
 			var n = push.normalized;
 			var into = Vector2.Dot(body.velocity, n);
-			if (into < 0) body.velocity -= n * into;
+			if (into < 0) body.velocity -= n * into * (1 + (body.sharedMaterial?.bounciness ?? 0));
 		}
 
 		static void Send(Collider2D to, string message, object other)

@@ -40,6 +40,8 @@ namespace UnityEngine
 			parentTransform?.children.Remove(this);
 			parentTransform = value;
 			value?.children.Add(this);
+			// A child of a prefab is part of it.
+			if (value != null && value.gameObject.prefab) foreach (var t in Tree()) t.gameObject.prefab = true;
 		}
 
 		public int childCount => children.Count;

@@ -37,11 +37,14 @@ namespace UnityEngine.EventSystems
 	public class EventSystem : MonoBehaviour
 	{
 		public static EventSystem current { get; private set; }
+		public GameObject firstSelectedGameObject;
 		GameObject selected;
 
 		public GameObject currentSelectedGameObject => selected;
 
 		void Awake() => current = this;
+
+		void Start() => SetSelectedGameObject(firstSelectedGameObject);
 
 		/// <summary>A new selection runs its select event.</summary>
 		public void SetSelectedGameObject(GameObject selected)
