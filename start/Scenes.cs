@@ -19,6 +19,8 @@ public static partial class Scenes
 		LayerMask.SetLayerName(11, "Orb");
 		LayerMask.SetLayerName(12, "Stage");
 		LayerMask.SetLayerName(13, "Edge");
+		// The two players pass through each other.
+		Physics2D.IgnoreLayerCollision(8, 8);
 	}
 
 	/// <summary>A new object at (x, y), under parent when one is given.</summary>

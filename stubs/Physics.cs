@@ -94,6 +94,11 @@ namespace UnityEngine
 	{
 		public static readonly Vector2 gravity = new Vector2(0, -9.81f);
 
+		static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
+
+		/// <summary>Colliders on these two layers pass through each other, as the project's settings say.</summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+
 		// The pairs that overlapped at the last step.
 		internal static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
@@ -119,6 +124,8 @@ namespace UnityEngine
 					Collider2D a = colliders[i], b = colliders[j];
 					Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
 					if (a.gameObject == b.gameObject || ra != null && ra == rb) continue;
+					int la = a.gameObject.layer, lb = b.gameObject.layer;
+					if (ignoredLayers.Contains((Math.Min(la, lb), Math.Max(la, lb)))) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && ra == null && rb == null) continue;
 					if (!Overlap(a, b, out var push)) continue;
@@ -137,8 +144,10 @@ namespace UnityEngine
 							Send(a, "OnCollisionEnter2D", new Collision2D { collider = b });
 							Send(b, "OnCollisionEnter2D", new Collision2D { collider = a });
 						});
-					if (ra != null && !ra.isKinematic) PushOut(ra, push);
-					else if (rb != null && !rb.isKinematic) PushOut(rb, -push);
+					// Two dynamic bodies share the push.
+					bool movesA = ra != null && !ra.isKinematic, movesB = rb != null && !rb.isKinematic;
+					if (movesA) PushOut(ra, movesB ? push / 2 : push);
+					if (movesB) PushOut(rb, movesA ? -push / 2 : -push);
 				}
 			foreach (var pair in contacts)
 				if (!now.Contains(pair) && (pair.Item1.isTrigger || pair.Item2.isTrigger))

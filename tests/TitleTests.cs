@@ -15,8 +15,8 @@ public class TitleTests
 		Assert.Equal(1.5f, play.When("animation: Fade Fade_Out"), 2);
 		Assert.InRange(play.When("scene loaded: Scene1"), 2.6f, 2.7f);
 
-		play.Saved("int\tresolutionX\t1280", "int\tresolutionY\t720", "int\tfullscreen\t1", "float\tmusicVolume\t0.3");
-		play.Run("2 end");
+		play.Saved("resolutionX=1280", "resolutionY=720", "fullscreen=1", "musicVolume=0.3");
+		play = new Play(play.folder).Run("2 end");
 		Assert.True(play.Says("screen: 1280x720 windowed"));
 		Assert.False(play.Says("saved:"));
 		Assert.Equal(0.3f, UI_Manager.musicVolume);
