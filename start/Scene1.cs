@@ -251,7 +251,7 @@ public static partial class Scenes
 		cameraMovement.Assign(new { bossObj = bossObject, player = playerObject, game_Flow = gameFlow, xPosChangeMultiplier = 0.3f, yPosChangeMultiplier = 0.3f, lerpSpeed = 2 });
 		background.Assign(new
 		{
-			validColor = PhaseColors, multiplier = 0.001f, speed = new[] { 0.2f, 0.4f, 0.6f, 0.8f, 1f }, bg = layers.Select(l => l.transform).ToArray(),
+			validColor = PhaseColors, multiplier = 0.01f, speed = new[] { 0.2f, 0.4f, 0.6f, 0.8f, 1f }, bg = layers.Select(l => l.transform).ToArray(),
 			game_Flow = gameFlow,
 		});
 

@@ -48,6 +48,7 @@ public class Play
 		Saved(saved);
 		Directory.SetCurrentDirectory(folder);
 		Engine.Out = writer;
+		UnityEngine.Random.InitState(1);
 		Program.Begin();
 		Seconds(1.1f).Press("Jump").Until("scene loaded: Scene1");
 		// The scene's Awake and Start run at the next frame.
@@ -60,6 +61,12 @@ public class Play
 	{
 		Input.Press(name);
 		Engine.Frame();
+		return this;
+	}
+
+	public Play Frames(int frames)
+	{
+		for (int i = 0; i < frames; i++) Engine.Frame();
 		return this;
 	}
 
@@ -96,6 +103,13 @@ public class Play
 	/// <summary>Starts a normal game from the menu and waits until play has begun.</summary>
 	public Play StartGame(string button = "Start") => Click(button).Until("hidden: Menu_Panel");
 
+	/// <summary>Moves the boss up out of the player's way, for tests of the player's own moves.</summary>
+	public Play BossAway()
+	{
+		Put("Boss", 0, 130);
+		return this;
+	}
+
 	public static GameObject Object(string name) => Engine.Named(name);
 	public static T Get<T>(string name) => Object(name).GetComponent<T>();
 	public static Vector3 At(string name) => Object(name).transform.position;
@@ -106,7 +120,7 @@ public class Play
 	public static T Field<T>(object target, string field) =>
 		(T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 
-	public bool Says(string text) => output.Contains(text);
+	public bool Says(string text) { File.WriteAllText("/tmp/last-play.txt", output); return output.Contains(text); }
 	public int Count(string text) => output.Split('\n').Count(l => l.Contains(text));
 
 	/// <summary>The time of the first printed line that holds text, or -1.</summary>
