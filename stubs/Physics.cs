@@ -115,9 +115,11 @@ namespace UnityEngine
 				if (rb.angularVelocity != 0) rb.transform.Rotate(Vector3.forward, rb.angularVelocity * dt);
 			}
 
+			// Every overlap is found first, and the solids' pushes applied after.
 			var colliders = Colliders();
 			var now = new HashSet<(Collider2D, Collider2D)>();
 			var messages = new List<Action>();
+			var pushes = new List<(Rigidbody2D, Vector2)>();
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
@@ -146,8 +148,8 @@ namespace UnityEngine
 						});
 					// Two dynamic bodies share the push.
 					bool movesA = ra != null && !ra.isKinematic, movesB = rb != null && !rb.isKinematic;
-					if (movesA) PushOut(ra, movesB ? push / 2 : push);
-					if (movesB) PushOut(rb, movesA ? -push / 2 : -push);
+					if (movesA) pushes.Add((ra, movesB ? push / 2 : push));
+					if (movesB) pushes.Add((rb, movesA ? -push / 2 : -push));
 				}
 			foreach (var pair in contacts)
 				if (!now.Contains(pair) && (pair.Item1.isTrigger || pair.Item2.isTrigger))
@@ -155,6 +157,7 @@ namespace UnityEngine
 					var (a, b) = pair;
 					messages.Add(() => { Send(a, "OnTriggerExit2D", b); Send(b, "OnTriggerExit2D", a); });
 				}
+			foreach (var (body, push) in pushes) PushOut(body, push);
 			contacts.Clear();
 			contacts.UnionWith(now);
 			foreach (var m in messages) m();

@@ -4,12 +4,12 @@ using Xunit;
 
 public class PlayTests
 {
-	/// <summary>Takes every orb in the arena by moving the player onto it.</summary>
+	/// <summary>Takes every orb in the arena, as a test's shortcut: each is brought to the player.</summary>
 	public static void TakeOrbs()
 	{
 		foreach (var orb in Object.FindObjectsOfType<Orb_ColorChanger>())
 		{
-			Play.Put("Player", orb.transform.position.x, orb.transform.position.y);
+			orb.transform.position = Play.At("Player");
 			Engine.Frame();
 		}
 	}
