@@ -177,4 +177,17 @@ public class AttackTests
 		Assert.NotEqual(from, eyeball.position);
 		Assert.True(play.Says("spawned: Eyeball_Bullet(Clone)"));
 	}
+
+	[Fact]
+	public void ACrusherRunDoesNotStartWhileOneIsGoing()
+	{
+		var play = Quiet();
+		Attack("CrusherAttackCall");
+		Attack("CrusherAttackCall");
+		play.Seconds(3);
+		Assert.Equal(4, play.Count("spawned: Crusher(Clone)"));
+		Attack("CrusherAttackCall");
+		play.Frames(1);
+		Assert.Equal(5, play.Count("spawned: Crusher(Clone)"));
+	}
 }

@@ -81,7 +81,7 @@ public class Play
 	{
 		int from = output.Length;
 		for (var end = Engine.clock + seconds; !output.Substring(from).Contains(text); Engine.Frame())
-			Assert.True(Engine.clock < end, $"never printed: {text}");
+			Assert.True(Engine.clock < end, $"never printed: {text}, after:\n{output.Substring(from)}");
 		return this;
 	}
 
@@ -120,7 +120,7 @@ public class Play
 	public static T Field<T>(object target, string field) =>
 		(T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 
-	public bool Says(string text) { File.WriteAllText("/tmp/last-play.txt", output); return output.Contains(text); }
+	public bool Says(string text) => output.Contains(text);
 	public int Count(string text) => output.Split('\n').Count(l => l.Contains(text));
 
 	/// <summary>The time of the first printed line that holds text, or -1.</summary>
