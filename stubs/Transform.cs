@@ -44,7 +44,6 @@ namespace UnityEngine
 			if (value != null && value.gameObject.prefab) foreach (var t in Tree()) t.gameObject.prefab = true;
 		}
 
-		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 
 		public Vector3 lossyScale => parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale);
@@ -68,7 +67,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 
 		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 
