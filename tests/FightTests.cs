@@ -39,7 +39,7 @@ public class FightTests
 	}
 
 	static Boss Boss => Play.Get<Boss>("Boss");
-	static int Health() => Play.Field<int>(Boss, "health");
+	static int Health() => PlayTests.Health();
 
 	static Play Win(string mode, params string[] saved)
 	{

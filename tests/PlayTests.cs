@@ -23,7 +23,7 @@ public class PlayTests
 		Engine.Frame();
 	}
 
-	static int Health() => Play.Field<int>(Play.Get<Boss>("Boss"), "health");
+	public static int Health() => Play.Field<int>(Play.Get<Boss>("Boss"), "health");
 
 	[Fact]
 	public void JumpDiveAndDashMoveThePlayer()
