@@ -68,7 +68,7 @@ public class Dynamic_Background : MonoBehaviour
         for (int i = 0; i < bg.Length; i++)
         {
             // Background moves depending on the camera's position to create a parallax effect
-            bg[i].transform.position = Vector3.Lerp(bg[i].transform.position, new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, bg[i].transform.position.z), Time.time * speed[i] * multiplier);
+            bg[i].transform.position = Vector3.Lerp(bg[i].transform.position, new Vector3(Camera.main.transform.position.x, Camera.main.transform.position.y, bg[i].transform.position.z), Time.deltaTime * speed[i] * multiplier);
             
             // Background color changes based off which "phase" it currently belongs to
             if (dynamicColor != bgSpriteRenderer[i].color)

@@ -112,7 +112,7 @@ public class Game : MonoBehaviour
                 {
                     IsGrounded();
 
-                    if (Input.GetKeyDown(KeyCode.UpArrow))
+                    if (Input.GetKeyDown(KeyCode.UpArrow) && jumpCount > 0)
                     {
                         jumped = true;
                         Jump(jumpSpeed);
@@ -152,7 +152,7 @@ public class Game : MonoBehaviour
                     // If PS4 controller is connected, inputs are changed to be adapted to its buttons layout
                     if (ps4ConnectedGame)
                     {
-                        if (Input.GetButtonDown("PS4Jump"))
+                        if (Input.GetButtonDown("PS4Jump") && jumpCount > 0)
                         {
                             jumped = true;
                             Jump(jumpSpeed);
@@ -167,7 +167,7 @@ public class Game : MonoBehaviour
                     // If Xbox controller is connected, inputs are changed to be adapted to its buttons layout
                     else 
                     {
-                        if (Input.GetButtonDown("XboxJump"))
+                        if (Input.GetButtonDown("XboxJump") && jumpCount > 0)
                         {
                             jumped = true;
                             Jump(jumpSpeed);
@@ -181,7 +181,7 @@ public class Game : MonoBehaviour
                     }
 
                     // These inputs are the movements input (for keyboard too because it is the same).
-                    if (Input.GetButtonDown("Jump"))
+                    if (Input.GetButtonDown("Jump") && jumpCount > 0)
                     {
                         jumped = true;
                         Jump(jumpSpeed);
@@ -247,8 +247,6 @@ public class Game : MonoBehaviour
         // If the player is touching a collider, its jumpCount goes back to max and it can't dive
         if (groundHit.collider != null)
         {
-            // jumpCount is refilled here, but Jump never checks it, so the jump limit is not
-            // enforced in the code shown.
             jumpCount = maxJumpCount;
             canDive = false;
         }

@@ -204,7 +204,7 @@ public static partial class Scenes
 			{
 				jumpSound = new AudioClip("Jump"), dashSound = new AudioClip("Dash"), gameFlow, rb = body, animator = p.AddComponent<Animator>(),
 				bossPosition = bossObject.transform, playerPosition = p.transform, audioSource = p.Audio(),
-				jumpSpeed = 110, dashDownSpeed = 200, dashSpeed = 160, dashHeight = 40, maxJumpCount = 2, groundRaycast = 10,
+				jumpSpeed = 110, dashDownSpeed = 200, dashSpeed = 160, dashHeight = 40, maxJumpCount = 6, groundRaycast = 10,
 				dashActivationThreshold = 0.3f, dashThreshold = 0.7f, checkForJoysticksTime = 1,
 			});
 			Make(name + "_Sprite", p.transform).AddComponent<SpriteRenderer>();
@@ -251,7 +251,7 @@ public static partial class Scenes
 		cameraMovement.Assign(new { bossObj = bossObject, player = playerObject, game_Flow = gameFlow, xPosChangeMultiplier = 0.3f, yPosChangeMultiplier = 0.3f, lerpSpeed = 2 });
 		background.Assign(new
 		{
-			validColor = PhaseColors, multiplier = 0.01f, speed = new[] { 0.2f, 0.4f, 0.6f, 0.8f, 1f }, bg = layers.Select(l => l.transform).ToArray(),
+			validColor = PhaseColors, multiplier = 10, speed = new[] { 0.2f, 0.4f, 0.6f, 0.8f, 1f }, bg = layers.Select(l => l.transform).ToArray(),
 			game_Flow = gameFlow,
 		});
 

@@ -46,6 +46,11 @@ public class PlayTests
 		play.Press("d").Seconds(0.5f);
 		Assert.True(Play.At("Player").x > left + 40);
 		Assert.Equal(3, play.Count("sound: Dash"));
+
+		// No more than maxJumpCount jumps before landing.
+		play.Seconds(1);
+		for (int i = 0; i < 8; i++) play.Press("Jump").Seconds(0.2f);
+		Assert.Equal(1 + 6, play.Count("sound: Jump"));
 	}
 
 	[Fact]
@@ -244,5 +249,12 @@ public class PlayTests
 		Assert.True(Mathf.Abs(layer.color.b - colours[1].b) < 0.01f);
 		Assert.InRange(Play.At("Background_4").x, Play.At("Main Camera").x - 2, Play.At("Main Camera").x + 2);
 		Assert.All(Object.FindObjectsOfType<Orb_ColorChanger>(), o => Assert.Equal(colours[1], o.renderer.color));
+
+		// The far layer lags further behind a moving camera than the near one.
+		play.Until("scene loaded: Scene1").Frames(1).StartGame();
+		Play.Put("Player", -150, 9.5f);
+		play.Seconds(0.5f);
+		var camera = Play.At("Main Camera").x;
+		Assert.True(Mathf.Abs(Play.At("Background_0").x - camera) > Mathf.Abs(Play.At("Background_4").x - camera) + 5);
 	}
 }
