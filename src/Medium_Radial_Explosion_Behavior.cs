@@ -19,6 +19,7 @@ public class Medium_Radial_Explosion_Behavior : MonoBehaviour {
 	private GameObject go;
 	private float explosionTime;
 	private float explodeAngle;
+	private bool exploded;
 
 	// Use this for initialization
 	void Start () {
@@ -28,7 +29,7 @@ public class Medium_Radial_Explosion_Behavior : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (explosionTime < Time.time) {
+		if (explosionTime < Time.time && !exploded) {
 			for (int i = 0; i < numExplosives; i++) {
 				go = Instantiate (smallRadialExplosive, transform.position, Quaternion.identity);
 				go.GetComponent<Rigidbody2D> ().velocity = new Vector2 (speed * Mathf.Cos (Mathf.Deg2Rad * explodeAngle), speed * Mathf.Sin (Mathf.Deg2Rad * explodeAngle));
@@ -36,17 +37,19 @@ public class Medium_Radial_Explosion_Behavior : MonoBehaviour {
 				// a full circle.
 				explodeAngle = explodeAngle + angleBetweenExplosives;
 			}
+			exploded = true;
 			Destroy (this.gameObject);
 		}
 	}
 
 	void OnTriggerEnter2D(Collider2D col) {
-		if(col.gameObject.layer == 12 || col.gameObject.layer == 13) {
+		if((col.gameObject.layer == 12 || col.gameObject.layer == 13) && !exploded) {
 			for (int i = 0; i < numExplosives; i++) {
 				go = Instantiate (smallRadialExplosive, transform.position, Quaternion.identity);
 				go.GetComponent<Rigidbody2D> ().velocity = new Vector2 (speed * Mathf.Cos (Mathf.Deg2Rad * explodeAngle), speed * Mathf.Sin (Mathf.Deg2Rad * explodeAngle));
 				explodeAngle = explodeAngle + angleBetweenExplosives;
 			}
+			exploded = true;
 			Destroy (this.gameObject);
 		}
 	}

@@ -21,6 +21,7 @@ public class Radial_Explosion_Behavior : MonoBehaviour {
 	private float xVelocity;
 	private float yVelocity;
 	private float explodeAngle;
+	private bool exploded;
 
     // Use this for initialization
     void Start () {
@@ -34,7 +35,7 @@ public class Radial_Explosion_Behavior : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (explosionTime < Time.time)
+		if (explosionTime < Time.time && !exploded)
 		{
 			for (int i = 0; i < numExplosives; i++)
 			{
@@ -42,6 +43,7 @@ public class Radial_Explosion_Behavior : MonoBehaviour {
 				go.GetComponent<Rigidbody2D>().velocity = new Vector2(speed*Mathf.Cos(explodeAngle *Mathf.Deg2Rad), speed*Mathf.Sin(explodeAngle *Mathf.Deg2Rad));
                 explodeAngle += angleBetweenExplosives;
 			}
+			exploded = true;
 			Destroy(gameObject);
 		}
 		else
@@ -52,7 +54,7 @@ public class Radial_Explosion_Behavior : MonoBehaviour {
 
 	private void OnTriggerEnter2D(Collider2D col)
 	{
-		if (col.gameObject.layer == 12 || col.gameObject.layer == 13)
+		if ((col.gameObject.layer == 12 || col.gameObject.layer == 13) && !exploded)
 		{
 			for (int i = 0; i < numExplosives; i++)
 			{
@@ -60,6 +62,7 @@ public class Radial_Explosion_Behavior : MonoBehaviour {
 				go.GetComponent<Rigidbody2D>().velocity = new Vector2(speed*Mathf.Cos(explodeAngle *Mathf.Deg2Rad), speed*Mathf.Sin(explodeAngle *Mathf.Deg2Rad));	
                 explodeAngle += angleBetweenExplosives;
 			}
+			exploded = true;
 			Destroy(gameObject);
 		}
 	}

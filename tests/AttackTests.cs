@@ -152,6 +152,18 @@ public class AttackTests
 	}
 
 	[Fact]
+	public void RadialExplosivesSplitOnceAtAnEdge()
+	{
+		var play = Quiet();
+		Attack("RadialExplosivesAttack");
+		play.Frames(1);
+		foreach (var radial in Object.FindObjectsOfType<Radial_Explosion_Behavior>()) radial.transform.position = new Vector3(0, 150, 0);
+		play.Frames(3);
+		Assert.Equal(2 * 4, play.Count("spawned: Medium_Radial_Explosive(Clone)"));
+		Assert.Equal(2 * 4 * 6, play.Count("spawned: Small_Radial_Explosive(Clone)"));
+	}
+
+	[Fact]
 	public void TheBlackHolePullsThePlayerIn()
 	{
 		var play = Quiet();
