@@ -922,9 +922,9 @@ public class Boss : MonoBehaviour
 
                         minutes = Mathf.Floor(bossDefeatedTime / 60f).ToString("00");
                         seconds = Mathf.Floor(bossDefeatedTime % 60f).ToString("00");
-                        // For example, 75.34 s gives minutes "01", seconds "15" and (753.4 % 100)
-                        // → "53", shown as "01:15:53".
-                        milliseconds = ((bossDefeatedTime * 10f) % 100).ToString("00");
+                        // For example, 75.25 s gives minutes "01", seconds "15" and (7525 % 100)
+                        // → "25", shown as "01:15:25".
+                        milliseconds = Mathf.Floor((bossDefeatedTime * 100f) % 100).ToString("00");
 
                         // This is appended, so the text object's existing content stays as a
                         // prefix.

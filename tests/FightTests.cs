@@ -76,6 +76,10 @@ public class FightTests
 		Wait(0.1f);
 		Assert.True(play.Says("animation: Queen Queen_Outro"));
 		Assert.Matches(@"Time: \d\d:\d\d:\d\d\nHighScore: \d\d:\d\d:\d\d", Play.Get<TMPro.TMP_Text>("Victory_Time").text);
+		// The last field is hundredths of a second.
+		var time = Play.Field<float>(Boss, "bossDefeatedTime");
+		var hundredths = int.Parse(Play.Get<TMPro.TMP_Text>("Victory_Time").text.Substring(12, 2));
+		Assert.InRange(hundredths, (int)(time * 100 % 100) - 1, (int)(time * 100 % 100) + 1);
 		Assert.Contains("int\tEndless\t1", play.Prefs());
 		Assert.Contains("float\tFastestTime\t", play.Prefs());
 		Assert.Contains("int\tAchievement 2\t1", play.Prefs());
