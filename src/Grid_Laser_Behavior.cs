@@ -83,7 +83,7 @@ public class Grid_Laser_Behavior : MonoBehaviour
         }
 
         // Checks if it hits something and stops processing the laser in this trajectory
-        hit = Physics2D.RaycastAll(transform.position, transform.right, length);
+        hit = Physics2D.RaycastAll(transform.position, transform.right, length, 1 << 13);
         if (hit.Length != 0)
         {
             for (int i = 0; i < hit.Length; i++)

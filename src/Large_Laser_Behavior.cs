@@ -82,7 +82,7 @@ public class Large_Laser_Behavior : MonoBehaviour {
 
 		// Raycast every frame so the beam end, collider length and impact particles follow
 		// whatever layer 13 object is in the way.
-		hit = Physics2D.RaycastAll(transform.position, transform.right, length);
+		hit = Physics2D.RaycastAll(transform.position, transform.right, length, 1 << 13);
 		if (hit.Length != 0) {
 			for (int i = 0; i < hit.Length; i++) {
 				if (hit[i].collider.gameObject.layer == 13) {

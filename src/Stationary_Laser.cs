@@ -198,7 +198,7 @@ public class Stationary_Laser : MonoBehaviour
 
         // The beam length is recomputed every frame because the laser keeps rotating even while
         // off.
-        hit = Physics2D.RaycastAll(transform.position, transform.right, length);
+        hit = Physics2D.RaycastAll(transform.position, transform.right, length, 1 << 12 | 1 << 13);
 
         if (hit.Length != 0)
         {

@@ -160,8 +160,9 @@ public class Tutorial : MonoBehaviour
                     ps4Connected = true;
             }
 
-            // Keyboard sprites replace all four prompts. With a gamepad, the dash sprites keep the
-            // value set in Start.
+            // Keyboard sprites replace all four prompts. With a gamepad, both dashes show the stick
+            // sprite.
+            dashLeftButton = dashRightButton = buttons[9];
             if (noJoysticks)
             {
                 dashLeftButton = buttons[13];
@@ -197,6 +198,8 @@ public class Tutorial : MonoBehaviour
 
                         if (startTutorialTime < 0)
                         {
+                            StopCoroutine(stringCoroutine);
+
                             progressThroughTutorial = false;
                             stringCoroutine = StartCoroutine(ShowText("Dash Left 3 Times", dashLeftButton, 0, showLetterTime));
                             state = State.DashLeft;

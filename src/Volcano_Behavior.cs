@@ -61,8 +61,8 @@ public class Volcano_Behavior : MonoBehaviour
         {
             isDying = true;
             animator.Play("Spikeball_End");
-            // The 0.5 second delay lets the end animation play before removal.
-            Destroy(gameObject, .5f);
+            // The delay lets the end animation play before removal.
+            Destroy(gameObject, destroyTime);
         }
     }
 }

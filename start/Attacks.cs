@@ -49,7 +49,7 @@ public static partial class Scenes
 		var smallSpikeball = Hazard("Small_Spikeball", 8, 8);
 		smallSpikeball.AddComponent<Volcano_Behavior>().Assign(new
 		{
-			minSpeed = 80, maxSpeed = 130, gravity = -150, minLaunchAngle = 60, maxLaunchAngle = 120, destroyTime = 5,
+			minSpeed = 80, maxSpeed = 130, gravity = -150, minLaunchAngle = 60, maxLaunchAngle = 120, destroyTime = 0.5f,
 			animator = smallSpikeball.AddComponent<Animator>(),
 		});
 
