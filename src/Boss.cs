@@ -524,7 +524,7 @@ public class Boss : MonoBehaviour
                         // This is a two-thirds threshold. With maxHealth 30, health 20 gives 0.667
                         // and starts the Phase 2 transition. The rest of this case still runs this
                         // frame, so an attack can still fire on the switching frame.
-                        if (((float)health / (float)maxHealth) <= 0.67)
+                        if (((float)health / maxHealth) <= 0.67)
                         {
                             if (Game_Flow.trueWraithMode)
                             {
@@ -555,7 +555,7 @@ public class Boss : MonoBehaviour
                         // This is one hit ahead of the check above. With maxHealth 30, (21 - 1) /
                         // 30 = 0.667 sets isTransitioning at health 21, so the hit that reaches 20
                         // and starts the transition does not spawn orbs in takeDamage.
-                        if ((((float)health - 1) / (float)maxHealth) <= 0.67)
+                        if ((((float)health - 1) / maxHealth) <= 0.67)
                         {
                             isTransitioning = true;
                         }
@@ -704,7 +704,7 @@ public class Boss : MonoBehaviour
                         }
 
                         // This is a one-third threshold. With maxHealth 30, health 10 gives 0.333.
-                        if (((float)health / (float)maxHealth) <= 0.34)
+                        if (((float)health / maxHealth) <= 0.34)
                         {
                             if (Game_Flow.trueWraithMode)
                             {
@@ -729,7 +729,7 @@ public class Boss : MonoBehaviour
 
                         // As in Phase 1, this is set one hit early so the crossing hit spawns no
                         // orbs.
-                        if ((((float)health - 1) / (float)maxHealth) <= 0.34)
+                        if ((((float)health - 1) / maxHealth) <= 0.34)
                         {
                             isTransitioning = true;
                         }

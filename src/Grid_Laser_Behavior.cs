@@ -94,7 +94,7 @@ public class Grid_Laser_Behavior : MonoBehaviour
                     dmgCol.size = new Vector2((new Vector2(transform.position.x, transform.position.y) - hit[i].point).magnitude, dmgCol.size.y);
                     // The collider starts at the origin and reaches the hit point, so its centre
                     // is at half the length. A length of 10 gives an offset of 5.
-                    dmgCol.offset = new Vector2(((new Vector2(transform.position.x, transform.position.y) - hit[i].point).magnitude) / (float)2.0, dmgCol.offset.y);
+                    dmgCol.offset = new Vector2((new Vector2(transform.position.x, transform.position.y) - hit[i].point).magnitude / 2f, dmgCol.offset.y);
                     particleObj.transform.position = new Vector3(hit[i].point.x, hit[i].point.y, 0);
                     break;
                 }
@@ -104,7 +104,7 @@ public class Grid_Laser_Behavior : MonoBehaviour
         {
             lr.SetPosition(1, transform.position + transform.right * length);
             dmgCol.size = new Vector2(length, dmgCol.size.y);
-            dmgCol.offset = new Vector2(length / (float)2.0, dmgCol.offset.y);
+            dmgCol.offset = new Vector2(length / 2f, dmgCol.offset.y);
             // With nothing hit, the impact particles are moved far off screen rather than turned
             // off.
             particleObj.transform.position = new Vector3(1000, 1000, 0);

@@ -359,7 +359,7 @@ public class Player : MonoBehaviour {
             // 100, not true milliseconds.
             milliseconds = (lastHitTime * 10 % 100).ToString("00");
             PlayerPrefs.SetFloat("EndlessTime", lastHitTime);
-            PlayerPrefs.SetString("EndlessTimeString", (minutes + ":" + seconds + ":" + milliseconds).ToString());
+            PlayerPrefs.SetString("EndlessTimeString", minutes + ":" + seconds + ":" + milliseconds);
         }
         CheckAchievement(2);
     }

@@ -120,11 +120,11 @@ public class Tendril_Attack : MonoBehaviour
         tendrilProjectile = Instantiate(projectile, tendrils[chosenTendril].transform.GetChild(1).transform.position, Quaternion.identity);
 
         // Uses dir as last updated in Update, so the shot aims where the player was on that frame.
-        dirTemp = (Vector2)new Vector3(dir.x, dir.y, 0);
+        dirTemp = dir;
 
         dirTemp.Normalize();
 
-        tendrilProjectile.GetComponent<Rigidbody2D>().velocity = (Vector2)new Vector3(projectileSpeed * dirTemp.x, projectileSpeed * dirTemp.y, 0);
+        tendrilProjectile.GetComponent<Rigidbody2D>().velocity = projectileSpeed * dirTemp;
     }
 
     void TendrilActivate()

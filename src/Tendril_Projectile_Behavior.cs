@@ -23,7 +23,7 @@ public class Tendril_Projectile_Behavior : MonoBehaviour
         // the end animation.
         if (col.gameObject.layer == 12 && !isDying)
         {
-            rigidbody2d.velocity = (Vector2)new Vector3(0, 0, 0);
+            rigidbody2d.velocity = Vector2.zero;
 
             isDying = true;
 
