@@ -633,7 +633,7 @@ public class Boss : MonoBehaviour
                                     wraith.SetActive(false);
                                     // This snaps the y to the same 2.5 used by phase2Center, so
                                     // MoveToCenter only has to travel along x.
-                                    transform.position = new Vector3(transform.position.x, 2.5f, 0); //move boss to center stage (position doesn't change in this viewpoint)
+                                    transform.position = new Vector3(transform.position.x, phase2Center.y, 0); //move boss to center stage (position doesn't change in this viewpoint)
                                     p2State = P2TransitionState.MoveToCenter;
                                 }
                                 break;
@@ -1099,12 +1099,12 @@ public class Boss : MonoBehaviour
                             while (previousAttack == attackNumber)
                             {
                                 // Indices 0 to 16 map onto allAttacks, ids 1 to 17.
-                                attackNumber = Random.Range(0, 17);
+                                attackNumber = Random.Range(0, allAttacks.Count);
                             }
 
-                            if (attackNumber >= 17)
+                            if (attackNumber >= allAttacks.Count)
                             {
-                                attackNumber = (16);
+                                attackNumber = (allAttacks.Count - 1);
                             }
 
                             EndlessAttackSelector(allAttacks[attackNumber]);
