@@ -371,7 +371,7 @@ public class Boss : MonoBehaviour
     private float bossDefeatedTime;
     private string minutes;
     private string seconds;
-    private string milliseconds;
+    private string hundredths;
 
     private bool canRestart;
     private bool isTransitioning;
@@ -924,11 +924,11 @@ public class Boss : MonoBehaviour
                         seconds = Mathf.Floor(bossDefeatedTime % 60f).ToString("00");
                         // For example, 75.25 s gives minutes "01", seconds "15" and (7525 % 100)
                         // → "25", shown as "01:15:25".
-                        milliseconds = Mathf.Floor((bossDefeatedTime * 100f) % 100).ToString("00");
+                        hundredths = Mathf.Floor((bossDefeatedTime * 100f) % 100).ToString("00");
 
                         // This is appended, so the text object's existing content stays as a
                         // prefix.
-                        victoryTimerText.text += minutes + ":" + seconds + ":" + milliseconds;         
+                        victoryTimerText.text += minutes + ":" + seconds + ":" + hundredths;         
                         audioSource.PlayOneShot(deathSound, UI_Manager.soundEffectsVolume);
                         deathParticles.SetActive(true);
                         gameScript.enabled = false;
@@ -947,7 +947,7 @@ public class Boss : MonoBehaviour
                             if ((PlayerPrefs.GetFloat("FastestTimeTW", 0) == 0) || (bossDefeatedTime < PlayerPrefs.GetFloat("FastestTimeTW", 0)))
                             {
                                 PlayerPrefs.SetFloat("FastestTimeTW", bossDefeatedTime);
-                                PlayerPrefs.SetString("FastestTimeStringTW", minutes + ":" + seconds + ":" + milliseconds);
+                                PlayerPrefs.SetString("FastestTimeStringTW", minutes + ":" + seconds + ":" + hundredths);
                             }
 
                             // True Wraith and normal mode keep separate best times under their own
@@ -959,7 +959,7 @@ public class Boss : MonoBehaviour
                             if ((PlayerPrefs.GetFloat("FastestTime", 0) == 0) || (bossDefeatedTime < PlayerPrefs.GetFloat("FastestTime", 0)))
                             {
                                 PlayerPrefs.SetFloat("FastestTime", bossDefeatedTime);
-                                PlayerPrefs.SetString("FastestTimeString", minutes + ":" + seconds + ":" + milliseconds);
+                                PlayerPrefs.SetString("FastestTimeString", minutes + ":" + seconds + ":" + hundredths);
                             }
 
                             victoryTimerText.text += ("\nHighScore: " + PlayerPrefs.GetString("FastestTimeString", "00:00:00"));
@@ -1678,7 +1678,7 @@ public class Boss : MonoBehaviour
         float upperXLimit;
         float upperYLimit;
         Vector2 position;
-        bool elegible = true;
+        bool eligible = true;
         float distance;
 
         // This keeps every bomb fully on stage. For example, stageMaxX 10 and bombRadius 1 give x
@@ -1701,19 +1701,19 @@ public class Boss : MonoBehaviour
 
                 if (distance < 2 * bombRadius)
                 {
-                    elegible = false;
+                    eligible = false;
                     break;
                 }
             }
 
-            if (elegible)
+            if (eligible)
             {
                 Instantiate(bomb, position, Quaternion.identity);
                 bombSpawn.Add(position);
             }
             else
             {
-                elegible = true;
+                eligible = true;
                 // A rejected spot is retried by stepping i back. The loop counter below still
                 // advances, so a crowded stage cannot hang.
                 i--;
@@ -1785,7 +1785,7 @@ public class Boss : MonoBehaviour
 
     private void BoomerangAttack()
     {
-        GameObject boomarangObject;
+        GameObject boomerangObject;
         // This uses integer division, so the spacing is rounded down. For example, 7 boomerangs
         // get 51° each. numBoomerangs must be non-zero even in True Wraith mode, because it is
         // divided before the branch.
@@ -1796,8 +1796,8 @@ public class Boss : MonoBehaviour
             angleOffset = (360 / numBoomerangsTW);
             for (int i = 0; i < numBoomerangsTW; i++)
             {
-                boomarangObject = Instantiate(boomerang, transform.position, Quaternion.identity);
-                boomarangObject.transform.eulerAngles = new Vector3(0, 0, currAngle);
+                boomerangObject = Instantiate(boomerang, transform.position, Quaternion.identity);
+                boomerangObject.transform.eulerAngles = new Vector3(0, 0, currAngle);
                 currAngle += angleOffset;
             }
         }
@@ -1806,8 +1806,8 @@ public class Boss : MonoBehaviour
 
             for (int i = 0; i < numBoomerangs; i++)
             {
-                boomarangObject = Instantiate(boomerang, transform.position, Quaternion.identity);
-                boomarangObject.transform.eulerAngles = new Vector3(0, 0, currAngle);
+                boomerangObject = Instantiate(boomerang, transform.position, Quaternion.identity);
+                boomerangObject.transform.eulerAngles = new Vector3(0, 0, currAngle);
                 currAngle += angleOffset;
             }
         }

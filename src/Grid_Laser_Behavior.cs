@@ -30,8 +30,8 @@ public class Grid_Laser_Behavior : MonoBehaviour
     
     // Private variables
     private RaycastHit2D[] hit;
-    private float dTime;
-    private float wTime;
+    private float deactivateTimer;
+    private float warningTimer;
     private float thickness;
     private bool poweringOn;
     private Transform player;
@@ -63,8 +63,8 @@ public class Grid_Laser_Behavior : MonoBehaviour
         lr.SetPosition(0, transform.position);
         lr.startColor = new Color(1f, 1f, 1f, opacity);
         lr.endColor = new Color(1f, 1f, 1f, opacity);
-        dTime = laserDeactivateTime;
-        wTime = laserWarningTime;
+        deactivateTimer = laserDeactivateTime;
+        warningTimer = laserWarningTime;
         state = State.Warning;
 
         StartCoroutine(VibratingBeam());
@@ -116,12 +116,12 @@ public class Grid_Laser_Behavior : MonoBehaviour
             // Laser is in warning state, there is a beep that plays
             case State.Warning:
                 // The state check runs before the countdown, so the switch happens one frame after
-                // wTime drops below zero.
-                if (wTime < 0)
+                // warningTimer drops below zero.
+                if (warningTimer < 0)
                 {
                     state = State.PoweringOn;
                 }
-                wTime -= Time.deltaTime;
+                warningTimer -= Time.deltaTime;
                 break;
 
             // Laser is no longer in warning state and is powering on
@@ -145,7 +145,7 @@ public class Grid_Laser_Behavior : MonoBehaviour
             case State.Activated:
                 // The damage collider only turns on once the state is Activated, so the warning
                 // and power-on phases never hurt.
-                if (dTime < 0)
+                if (deactivateTimer < 0)
                 {
                     state = State.Deactivated;
                 }
@@ -153,7 +153,7 @@ public class Grid_Laser_Behavior : MonoBehaviour
                 {
                     ps.Play();
                 }
-                dTime -= Time.deltaTime;
+                deactivateTimer -= Time.deltaTime;
                 dmgCol.enabled = true;
                 lr.enabled = true;
                 break;

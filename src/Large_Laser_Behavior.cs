@@ -28,8 +28,8 @@ public class Large_Laser_Behavior : MonoBehaviour {
 	private float widenTime;
 
 	private RaycastHit2D[] hit;
-	private float dTime;
-	private float wTime;
+	private float deactivateTimer;
+	private float warningTimer;
 	private float thickness;
 	private bool poweringOn;
 	private BoxCollider2D dmgCol;
@@ -51,8 +51,8 @@ public class Large_Laser_Behavior : MonoBehaviour {
 		lr.SetPosition(0, transform.position);
 		lr.startColor = new Color (1f, 1f, 1f, opacity);
 		lr.endColor = new Color (1f, 1f, 1f, opacity);
-		dTime = laserDeactivateTime;
-		wTime = laserWarningTime;
+		deactivateTimer = laserDeactivateTime;
+		warningTimer = laserWarningTime;
 		state = State.Warning;
 		StartCoroutine(VibratingBeam());
 
@@ -108,10 +108,10 @@ public class Large_Laser_Behavior : MonoBehaviour {
 			case State.Warning :
 				// Checked before the decrement, so the warning lasts one frame past
 				// laserWarningTime.
-				if(wTime < 0) {
+				if(warningTimer < 0) {
 					state = State.PoweringOn;
 				}
-				wTime -= Time.deltaTime;
+				warningTimer -= Time.deltaTime;
 				break;
 			case State.PoweringOn :
 				// The flag makes the sound and Widen start only once, since Update keeps landing
@@ -124,13 +124,13 @@ public class Large_Laser_Behavior : MonoBehaviour {
 				}
 				break;
 			case State.Activated :
-				if(dTime < 0) {
+				if(deactivateTimer < 0) {
 					state = State.Deactivated;
 				}
 				if(!ps.isPlaying) {
 					ps.Play();
 				}
-				dTime -= Time.deltaTime;
+				deactivateTimer -= Time.deltaTime;
 				dmgCol.enabled = true;
 				lr.enabled = true;
 				break;

@@ -47,7 +47,7 @@ public class Player : MonoBehaviour {
 	public GameObject tendrils;
     public GameObject spaceCutscene;
 	public Transform bossPosition;
-	private IEnumerator coroutine;
+	private IEnumerator deathCoroutine;
     private IEnumerator victoryCoroutine;
     private IEnumerator victoryMusicCoroutine;
     private IEnumerator musicCoroutine;
@@ -80,7 +80,7 @@ public class Player : MonoBehaviour {
 		// Each coroutine is created once here, so StartCoroutine on it later resumes the same
 		// enumerator instead of building a fresh one; a second death in one scene would not
 		// restart the sequence.
-		coroutine = WaitForDeathText(deathTextWaitTime);
+		deathCoroutine = WaitForDeathText(deathTextWaitTime);
         musicCoroutine = FadeMusic();
         victoryCoroutine = WaitForCutscene();
         victoryMusicCoroutine = FadeMusicForCutscene();
@@ -241,7 +241,7 @@ public class Player : MonoBehaviour {
 		{
 			if (!Tutorial.tutorial)
 			{
-				StartCoroutine(coroutine);
+				StartCoroutine(deathCoroutine);
 				gameFlow.gameStarted = false;
 				dead = true;
 				shine.SetActive(false);

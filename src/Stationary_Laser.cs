@@ -54,9 +54,9 @@ public class Stationary_Laser : MonoBehaviour
 
     private float dist;
     
-    private float aTime; //Activation time
+    private float activateTimer; //Activation time
 
-    private float dTime; //Deactivation time
+    private float deactivateTimer; //Deactivation time
 
     private float thickness;
 
@@ -163,9 +163,9 @@ public class Stationary_Laser : MonoBehaviour
             }
         }
 
-        aTime = laserActivateTime;
+        activateTimer = laserActivateTime;
 
-        dTime = laserDeactivateTime;
+        deactivateTimer = laserDeactivateTime;
 
         state = State.Deactivated;
 
@@ -246,11 +246,11 @@ public class Stationary_Laser : MonoBehaviour
 
                 // The counter is checked before it is decremented, so the switch to PoweringOn
                 // happens the frame after it goes negative.
-                if (aTime < 0)
+                if (activateTimer < 0)
                 {
                     state = State.PoweringOn;
 
-                    aTime = laserActivateTime;
+                    activateTimer = laserActivateTime;
                 }
 
                 // Restores the faint pre-fire colour for the next power-on once the firing
@@ -264,7 +264,7 @@ public class Stationary_Laser : MonoBehaviour
                     ps.Stop();
                 }
 
-                aTime -= Time.deltaTime;
+                activateTimer -= Time.deltaTime;
                 
                 dmgCol.enabled = false;
 
@@ -290,13 +290,13 @@ public class Stationary_Laser : MonoBehaviour
 
 
             case State.Activated: //Activated
-                if (dTime < 0)
+                if (deactivateTimer < 0)
                 {
                     state = State.Deactivated;
 
                     poweringOn = false;
 
-                    dTime = laserDeactivateTime;
+                    deactivateTimer = laserDeactivateTime;
 
                     // A cycle counts only once the beam has fully fired and shut off.
                     timesActivated++;
@@ -307,7 +307,7 @@ public class Stationary_Laser : MonoBehaviour
                     ps.Play();
                 }
 
-                dTime -= Time.deltaTime;
+                deactivateTimer -= Time.deltaTime;
 
                 dmgCol.enabled = true;
 
